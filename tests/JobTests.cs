@@ -10,7 +10,7 @@ using NUnit.Framework;
 namespace Miroro.Tests
 {
     // Each test starts the program as a user does (Program.Main) on the stand-ins in stubs/ and plays its steps,
-    // each polled until it holds. Message boxes are read as "caption|text" and closed, answered No.
+    // each polled until it holds. Message boxes are read as "caption|text" and, after a moment, closed, answered No.
     [TestFixture]
     public class JobTests
     {
@@ -179,7 +179,7 @@ namespace Miroro.Tests
                     step = steps.Length;
                 }
                 List<Form> open = Application.OpenForms.Cast<Form>().Where(f => !(f is frmMain)).ToList();
-                foreach (Form box in open)
+                foreach (Form box in open.Where(f => DateTime.Now > (DateTime)(f.Tag = f.Tag ?? DateTime.Now.AddSeconds(1.5))))
                 {
                     FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     this.boxes.Add(box.Text + "|" + (text == null ? box.ToString() : text.GetValue(box)));
@@ -188,6 +188,7 @@ namespace Miroro.Tests
                 if (step == steps.Length && open.Count == 0 && form != null && !form.IsDisposed)
                 {
                     form.Close();
+                    Application.ExitThread();
                 }
             };
             timer.Start();

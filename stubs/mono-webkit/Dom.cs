@@ -47,8 +47,7 @@ namespace Mono.WebKit
                     this.browser.Go(name);
                     break;
                 case "Reload":
-                    // Mono's WinForms asks for a reload "if expired" each time the control is enabled, disabled or
-                    // hidden (around every message box); the site's pages never expire, so nothing is loaded again.
+                    this.browser.Reload();
                     break;
                 case "GetElementsByTagName":
                     result = this.Wrap(Below((XmlNode)this.node, name).ToList());

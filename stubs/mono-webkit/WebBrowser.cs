@@ -5,6 +5,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
@@ -19,10 +20,12 @@ namespace Mono.WebKit
         string url;
         int navigations;
         SynchronizationContext ui;
+        System.Windows.Forms.Control control;
 
         public bool Load(IntPtr handle, int width, int height)
         {
             this.ui = SynchronizationContext.Current;
+            this.control = System.Windows.Forms.Control.FromHandle(handle);
             return true;
         }
 
@@ -73,6 +76,17 @@ namespace Mono.WebKit
                     this.Open(address);
                 }
             });
+        }
+
+        // Mono's WinForms asks for a reload "if expired" each time the control is enabled, disabled or hidden (around
+        // every message box) and drops its document until a load finishes. The pages never expire: as Internet
+        // Explorer's refresh, the engine keeps its page and gives the control its document back, with no new load.
+        internal void Reload()
+        {
+            if (this.page != null)
+            {
+                typeof(System.Windows.Forms.WebBrowserBase).GetField("documentReady", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this.control, true);
+            }
         }
 
         void Open(string address)
