@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace Miroro
@@ -13,6 +14,7 @@ namespace Miroro
         HtmlElement withoutAudioElement = null ;
         HtmlElement verifyGpsButton = null ;
         HtmlElement infoTextElement = null ;
+        Timer verifyTimer = null;
 
         Font fSelected = new Font("Tahoma", 12, FontStyle.Bold);
         Font fNormal = new Font("Tahoma", 12, FontStyle.Regular);
@@ -98,7 +100,8 @@ namespace Miroro
             }
             else if (e.Url.ToString().Equals("http://www.miroro.example/garminWrite/verifiser.php"))
             {
-                Timer tickCheck = new Timer();
+                this.verifyTimer?.Dispose();
+                Timer tickCheck = this.verifyTimer = new Timer();
                 tickCheck.Interval = 1000;
                 tickCheck.Tick += (checkSender, checkEvent) =>
                 {
@@ -108,9 +111,10 @@ namespace Miroro
                         return;
                     }
                     string text = this.browser.Document.GetElementById("garminDisplay").InnerText;
-                    if (text.Contains("%"))
+                    Match percentText = Regex.Match(text, @"(\d{1,3})\s*%");
+                    if (percentText.Success)
                     {
-                        int percent = int.Parse(text.Substring(text.IndexOf("%") - 2, 2).Trim());
+                        int percent = Math.Min(int.Parse(percentText.Groups[1].Value), 100);
                         this.progress.Value = percent;
                     }
                     if (text.ToLower().Contains("looking for"))
@@ -182,7 +186,11 @@ namespace Miroro
                             MessageBox.Show("Fant ingen tilkoblede GPS enheter.\nVennligst sett inn GPS enhet og prøv igjen.", "Informasjon", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }
                         else
-                            this.lblStatus.Text = String.Format("Verifiserer ID: {0}", infoTextElement.InnerText.Substring(infoTextElement.InnerText.IndexOf("Id:") + 3, 11));
+                        {
+                            string info = infoTextElement.InnerText;
+                            int id = info.IndexOf("Id:") + 3;
+                            this.lblStatus.Text = String.Format("Verifiserer ID: {0}", id < 3 ? info : info.Substring(id, Math.Min(11, info.Length - id)));
+                        }
                     };
                     tickDownload.Start();
                 }
@@ -216,7 +224,7 @@ namespace Miroro
             this.picWithoutAudio.BackColor = Color.Transparent;
             this.lblMedLyd.Font = fSelected;
             this.lblUtenLyd.Font = fNormal;
-            this.withAudioElement.InvokeMember("click");
+            this.withAudioElement?.InvokeMember("click");
         }
 
         private void picWithoutAudio_Click(object sender, EventArgs e)
@@ -225,7 +233,7 @@ namespace Miroro
             this.picWithAudio.BackColor = Color.Transparent;
             this.lblUtenLyd.Font = fSelected;
             this.lblMedLyd.Font = fNormal;
-            this.withoutAudioElement.InvokeMember("click");
+            this.withoutAudioElement?.InvokeMember("click");
         }
 
         private void cancelButton_Click(object sender, EventArgs e)

@@ -34,13 +34,14 @@ namespace Miroro.Tests
 
         [TestCase("deviceInfoText", "Infotekst ble ikke funnet!")]
         [TestCase("verifyGPS", "Et av de andre objektene ble ikke funnet")]
+        [TestCase("withAudio", "Et av de andre objektene ble ikke funnet")]
         public void StartFailsWhenThePageLacksAnElement(string id, string message)
         {
             string site = CopyOf(Root + "/stubs/web");
             string page = site + "/www.miroro.example/garminWrite/pindex.html";
             File.WriteAllLines(page, File.ReadAllLines(page).Where(line => !line.Contains("\"" + id + "\"")));
             Environment.SetEnvironmentVariable("WEB_ROOT", site);
-            this.Run(10, f => Status(f) == "Initialisering feilet", f => this.boxes.Count == 1);
+            this.Run(10, f => Status(f) == "Initialisering feilet", f => this.boxes.Count == 1, f => Click(Get<PictureBox>(f, "picWithAudio")));
             Assert.AreEqual("|" + message, this.boxes[0]);
         }
 
@@ -60,12 +61,16 @@ namespace Miroro.Tests
             this.Run(10, Ready, f => Click(Get<Button>(f, "cancelButton")), f => f.IsDisposed);
         }
 
-        [Test]
-        public void InstallWithAGpsThatIsNoSubscriberGivesTheLicenceWarning()
+        [TestCase("3812345678")]
+        [TestCase("381234567")]
+        public void InstallWithAGpsThatIsNoSubscriberGivesTheLicenceWarning(string id)
         {
-            this.Run(20, Ready, Install, f => Status(f).StartsWith("Verifiserer ID:") && Status(f).EndsWith(" 3812345678"), f => this.boxes.Count == 1, Ready);
+            string gps = CopyOf(Root + "/stubs/gps");
+            File.WriteAllText(gps + "/Garmin/GarminDevice.xml", File.ReadAllText(gps + "/Garmin/GarminDevice.xml").Replace("3812345678", id));
+            Environment.SetEnvironmentVariable("GARMIN_DEVICE", gps);
+            this.Run(20, Ready, Install, f => Status(f).StartsWith("Verifiserer ID:") && Status(f).EndsWith(" " + id), f => this.boxes.Count == 1, Ready);
             StringAssert.StartsWith("Lisens|Ditt GPS serialnummer ble ikke funnet", this.boxes[0]);
-            StringAssert.EndsWith("oppgi gps serialnummer: 3812345678", this.boxes[0]);
+            StringAssert.EndsWith("oppgi gps serialnummer: " + id, this.boxes[0]);
         }
 
         [Test]
@@ -93,6 +98,7 @@ namespace Miroro.Tests
             Environment.SetEnvironmentVariable("WEB_ROOT", CopyOf(Root + "/stubs/web", Root + "/tests/site"));
             this.Run(30, Ready, Install,
                 f => Status(f) == "Laster opp til enhet" && Get<ToolStripProgressBar>(f, "progress").Value > 0,
+                f => Status(f) == "Laster opp til enhet" && Get<ToolStripProgressBar>(f, "progress").Value == 100,
                 f => this.boxes.Count == 1 && Get<ToolStripProgressBar>(f, "progress").Value == 100);
             StringAssert.StartsWith("Miroro.example|Gratulerer.", this.boxes[0]);
             FileAssert.AreEqual(Root + "/tests/site/www.miroro.example/garminWrite/fotoboks.gpi", gps + "/Garmin/POI/fotoboks.gpi");

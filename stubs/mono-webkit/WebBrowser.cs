@@ -177,12 +177,12 @@ namespace Mono.WebKit
                 return;
             }
             string source = FileOf(new Uri(this.Resolve(display.GetAttribute("data-file"))));
-            for (int percent = 0; percent < 100; percent += 25)
+            for (int percent = 0; percent <= 100; percent += 25)
             {
                 string text = "Sending to " + Model(device) + ": " + percent + "%";
                 this.Later(1000 + percent * 40, () => display.InnerText = text);
             }
-            this.Later(5000, () =>
+            this.Later(6000, () =>
             {
                 string poi = Path.Combine(folder, "Garmin", "POI");
                 Directory.CreateDirectory(poi);
