@@ -23,7 +23,7 @@ namespace Miroro
             InitializeComponent();
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void frmMain_Load(object sender, EventArgs e)
         {
             this.browser.DocumentCompleted += Browser_DocumentCompleted;
 
