@@ -34,8 +34,7 @@ namespace Miroro
         {
             HtmlElement head = this.browser.Document.GetElementsByTagName("head")[0];
             HtmlElement scriptEl = this.browser.Document.CreateElement("script");
-            string alerts = "window.alert = function () { }";
-            scriptEl.SetAttribute("text", alerts);
+            scriptEl.SetAttribute("text", "window.alert = function () { }");
             head.AppendChild(scriptEl);
         }
 
@@ -114,8 +113,7 @@ namespace Miroro
                     Match percentText = Regex.Match(text, @"(\d{1,3})\s*%");
                     if (percentText.Success)
                     {
-                        int percent = Math.Min(int.Parse(percentText.Groups[1].Value), 100);
-                        this.progress.Value = percent;
+                        this.progress.Value = Math.Min(int.Parse(percentText.Groups[1].Value), 100);
                     }
                     if (text.ToLower().Contains("looking for"))
                     {
@@ -199,8 +197,7 @@ namespace Miroro
                     if (numberOfAttemps > 300)
                     {
                         tickCheckIfEnabled.Stop();
-                        DialogResult findInstaller = MessageBox.Show("Garmin Communicator plugin er enten ikke installert eller fungerer ikke tilfredstillende. Ønsker du å laste ned programmet nå?", "Spørsmål", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                        if (findInstaller == System.Windows.Forms.DialogResult.Yes)
+                        if (MessageBox.Show("Garmin Communicator plugin er enten ikke installert eller fungerer ikke tilfredstillende. Ønsker du å laste ned programmet nå?", "Spørsmål", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                         {
                             System.Diagnostics.Process myProcess = new System.Diagnostics.Process();
                             myProcess.StartInfo.FileName = "http://www.miroro.example/communicatorPlugin/CommunicatorPlugin_420.exe";
