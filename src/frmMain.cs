@@ -74,7 +74,7 @@ namespace Miroro
 
                     }
                 }
-                if (infoTextElement != null && verifyGpsButton != null && withoutAudioElement != null && withAudioElement != null &
+                if (infoTextElement != null && verifyGpsButton != null && withoutAudioElement != null && withAudioElement != null &&
                     deviceSelect != null && findDevicesButton != null)
                 {
 
