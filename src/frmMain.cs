@@ -186,8 +186,8 @@ namespace Miroro
                         else
                         {
                             string info = infoTextElement.InnerText;
-                            int id = info.IndexOf("Id:") + 3;
-                            this.lblStatus.Text = String.Format("Verifiserer ID: {0}", id < 3 ? info : info.Substring(id, Math.Min(11, info.Length - id)));
+                            int idStart = info.IndexOf("Id:") + 3;
+                            this.lblStatus.Text = String.Format("Verifiserer ID: {0}", idStart < 3 ? info : info.Substring(idStart, Math.Min(11, info.Length - idStart)));
                         }
                     };
                     tickDownload.Start();
