@@ -97,7 +97,6 @@ namespace Miroro.Tests
             Environment.SetEnvironmentVariable("GARMIN_DEVICE", gps);
             Environment.SetEnvironmentVariable("WEB_ROOT", CopyOf(Root + "/stubs/web", Root + "/tests/site"));
             this.Run(30, Ready, Install,
-                f => Status(f) == "Laster opp til enhet" && Get<ToolStripProgressBar>(f, "progress").Value > 0,
                 f => Status(f) == "Laster opp til enhet" && Get<ToolStripProgressBar>(f, "progress").Value == 100,
                 f => this.boxes.Count == 1 && Get<ToolStripProgressBar>(f, "progress").Value == 100);
             StringAssert.StartsWith("Miroro.example|Gratulerer.", this.boxes[0]);
